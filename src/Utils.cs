@@ -75,7 +75,7 @@ namespace regRD
         public readonly uint Flags;
         public readonly string FileSystem;
 
-        [System.Runtime.InteropServices.DllImport("kernel32.dll", CharSet = CharSet.Auto, SetLastError = true)]
+        [DllImport("kernel32.dll", CharSet = CharSet.Auto, SetLastError = true)]
         private static extern bool GetVolumeInformation(string Volume, StringBuilder VolumeName, uint VolumeNameSize, out uint SerialNumber, out uint MaxComponentLength, out uint flags, StringBuilder fs, uint fs_size);
 
         /// <summary>
@@ -91,7 +91,7 @@ namespace regRD
             {
                 // Splits the 32-bit serial into two 16-bit halves shown as hex, e.g. 0x1A2B3C4D
                 // gives "1a2b-3c4d"; x4 pads each half to at least four digits.
-                SerialNumberStr = string.Format("{0:x4}-{1:x4}", (SerialNumber >> 16) & 0xffff, (SerialNumber) & 0xffff);
+                SerialNumberStr = string.Format("{0:x4}-{1:x4}", (SerialNumber >> 16) & 0xffff, SerialNumber & 0xffff);
                 Volume = drive;
                 VolumeName = vsb.ToString();
                 FileSystem = fsb.ToString();
